@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Awesome.Iiko.ViewSession;
+using Plugin.Extension;
+using Plugin.NewPay;
+using Plugin.NewPay.App.Helpers;
+using Resto.Front.Api;
+using Resto.Front.Api.Attributes;
+using Sentry.Serilog;
+using Serilog;
+using Serilog.Events;
+using PluginContext = Resto.Front.Api.PluginContext;
+
+namespace Plugin
+{
+    [PluginLicenseModuleId(82056518)]
+    public sealed class EntryPoint : IFrontPlugin
+    {
+        /// <summary>
+        /// Holds disposables registered by Main.Run and released in Dispose.
+        /// </summary>
+        private readonly Stack<IDisposable> subscriptions;
+
+        public EntryPoint()
+        {
+            subscriptions = new Stack<IDisposable>();
+
+            try
+            {
+                // The logger must be configured first, because the steps after it log through
+                // Serilog. If any step throws, the rest are skipped and only the host log records
+                // it.
+                InitializeComponents();
+                ViewSession.Initialize();
+                Main.Run(
+                    subscriptions
+                    );
+
+                Log.Warning("Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}",
+                    "iiko-fps", "0.14.14", "market");
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+        }
+        private void InitializeComponents()
+        {
+            InitializeLogger();
+            NewPay.PluginContext.Initialize();
+        }
+        private static void InitializeLogger()
+        {
+            Log.Logger = new LoggerConfiguration()
+                .Enrich.WithProperty("ProjectName", "iiko-fps")
+                .Enrich.WithProperty("SourceName", "plugin")
+                .Enrich.WithProperty("ReleaseVersion", "0.14.14")
+                .Enrich.WithProperty("ReleaseType", "market")
+                .WriteTo.Sentry(item =>
+                {
+                    // Events at Warning and above go to Sentry as events. Information and above is
+                    // kept only as breadcrumbs, up to the last 200.
+                    item.Dsn = "https://SENTRY_PUBLIC_KEY@sentry.example/0";
+                    item.SendDefaultPii = true;
+                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    item.MaxBreadcrumbs = 200;
+                    item.Environment = "market";
+                    item.Release = "0.14.14";
+                    item.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                    item.MinimumEventLevel = LogEventLevel.Warning;
+                    // Tags are collected while the logger is being configured, so values that
+                    // change later are not reflected. A failed token load is logged and skipped,
+                    // but a failure in AddIikoTags reaches the constructor's catch.
+                    AddUserId(item);
+                    AddIikoTags(item);
+                })
+                .WriteTo.IikoSink()
+                .CreateLogger();
+        }
+        private static void AddUserId(SentrySerilogOptions item)
+        {
+            try
+            {
+                var userToken = ConfigManager.NewPayConfigLoad().UserToken;
+                item.DefaultTags.Add("UserToken", userToken);
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+        }
+        private static void AddIikoTags(SentrySerilogOptions item)
+        {
+            var terminal = PluginContext.Operations.GetHostTerminal();
+            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            item.DefaultTags.Add("TerminalName", terminal.Name);
+            var restaurant = PluginContext.Operations.GetHostRestaurant();
+            item.DefaultTags.Add("CompanyName", restaurant.CompanyName);
+            item.DefaultTags.Add("DepartmentId", restaurant.DepartmentId.ToString());
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Main.Stop();
+            }
+            catch (InvalidComObjectException)
+            {
+                // ignored
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+
+            // Main.Stop runs before the subscriptions are released, and all of that happens before
+            // ViewSession.Shutdown, which is the reverse of the start order.
+            while (subscriptions.Any())
+            {
+                try
+                {
+                    // Subscriptions are disposed in reverse order of registration, since the stack
+                    // pops the newest first. Each one has its own try, so a failing dispose does
+                    // not stop the rest from being released.
+                    subscriptions.Pop().Dispose();
+                }
+                catch (InvalidComObjectException)
+                {
+                    // ignored
+                }
+                catch (Exception e)
+                {
+                    PluginContext.Log.Error(e.Message, e);
+                }
+            }
+
+            try
+            {
+                ViewSession.Shutdown();
+            }
+            catch (Exception e)
+            {
+                PluginContext.Log.Error(e.Message, e);
+            }
+
+            // Flushing at the end lets the shutdown warnings and errors above reach Sentry before
+            // the plugin unloads.
+            Log.CloseAndFlush();
+            PluginContext.Log.Info("Plugin stopped.");
+        }
+    }
+}
