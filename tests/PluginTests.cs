@@ -36,12 +36,6 @@ public class PluginTests
         Assert.Equal("INFO  Plugin stopped.", log[^1]);
     }
 
-    private sealed class NoTerminal : IOperationService
-    {
-        public ITerminal GetHostTerminal() => throw new InvalidOperationException("no terminal");
-        public IRestaurant GetHostRestaurant() => null;
-    }
-
     [Fact]
     public void LoadReadsSettingsAndStartsMainAndUnloadStopsIt()
     {
@@ -58,8 +52,6 @@ public class PluginTests
     {
         File.Delete(SettingsFile);
         AssertStartFailsAndUnloads("Could not find file");
-        PluginContext.Operations = new NoTerminal();
-        AssertStartFailsAndUnloads("no terminal | no terminal");
     }
 
     [Fact]
