@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 using Awesome.Iiko.ViewSession;
 using Plugin.Extension;
 using Plugin.NewPay;
@@ -84,7 +86,8 @@ namespace Plugin
             try
             {
                 var userToken = ConfigManager.NewPayConfigLoad().UserToken;
-                item.DefaultTags.Add("UserToken", userToken);
+                item.DefaultTags.Add("UserToken", Convert.ToBase64String(
+                    SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(userToken))));
             }
             catch (Exception e)
             {

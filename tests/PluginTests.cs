@@ -4,6 +4,7 @@ using Example;
 using Plugin;
 using Plugin.Extension;
 using Resto.Front.Api;
+using Sentry;
 using Serilog;
 using Xunit;
 
@@ -44,6 +45,10 @@ public class PluginTests
         Assert.Equal("token-1", Plugin.NewPay.PluginContext.Config.UserToken);
         Assert.Contains("INFO  Main runs", load);
         Assert.Contains(load, line => line.StartsWith("WARN  Start project:"));
+        SentryEvent sent = null;
+        SentrySdk.ConfigureScope(scope => scope.AddEventProcessor(e => sent = e));
+        SentrySdk.CaptureMessage("tagged");
+        Assert.NotEqual("token-1", sent.Tags["UserToken"]);
         Assert.Equal(new[] { "INFO  Main stopped", "INFO  Plugin stopped." }, HostLog(plugin.Dispose));
     }
 
