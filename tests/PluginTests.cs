@@ -29,14 +29,6 @@ public class PluginTests
         return console.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
     }
 
-    private static void AssertStartFailsAndUnloads(string error)
-    {
-        var log = HostLog(() => new EntryPoint().Dispose());
-        Assert.Contains(log, line => line.StartsWith("ERROR " + error));
-        Assert.DoesNotContain(log, line => line.StartsWith("WARN  Start"));
-        Assert.Equal("INFO  Plugin stopped.", log[^1]);
-    }
-
     [Fact]
     public void LoadReadsSettingsAndStartsMainAndUnloadStopsIt()
     {
@@ -56,7 +48,10 @@ public class PluginTests
     public void FailedStartLogsItsErrorAndStillUnloads()
     {
         File.Delete(SettingsFile);
-        AssertStartFailsAndUnloads("Could not find file");
+        var log = HostLog(() => new EntryPoint().Dispose());
+        Assert.Contains(log, line => line.StartsWith("ERROR Could not find file"));
+        Assert.DoesNotContain(log, line => line.StartsWith("WARN  Start"));
+        Assert.Equal("INFO  Plugin stopped.", log[^1]);
     }
 
     [Fact]
