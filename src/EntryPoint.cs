@@ -60,33 +60,33 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", "plugin")
                 .Enrich.WithProperty("ReleaseVersion", "0.14.14")
                 .Enrich.WithProperty("ReleaseType", "market")
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
                     // Events at Warning and above go to Sentry as events. Information and above is
                     // kept only as breadcrumbs, up to the last 200.
-                    item.Dsn = "https://SENTRY_PUBLIC_KEY@sentry.example/0";
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 200;
-                    item.Environment = "market";
-                    item.Release = "0.14.14";
-                    item.MinimumBreadcrumbLevel = LogEventLevel.Information;
-                    item.MinimumEventLevel = LogEventLevel.Warning;
+                    options.Dsn = "https://SENTRY_PUBLIC_KEY@sentry.example/0";
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 200;
+                    options.Environment = "market";
+                    options.Release = "0.14.14";
+                    options.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                    options.MinimumEventLevel = LogEventLevel.Warning;
                     // Tags are collected while the logger is being configured, so values that
                     // change later are not reflected. A failed token load is logged and skipped,
                     // but a failure in AddIikoTags reaches the constructor's catch.
-                    AddUserId(item);
-                    AddIikoTags(item);
+                    AddUserId(options);
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
         }
-        private static void AddUserId(SentrySerilogOptions item)
+        private static void AddUserId(SentrySerilogOptions options)
         {
             try
             {
                 var userToken = ConfigManager.NewPayConfigLoad().UserToken;
-                item.DefaultTags.Add("UserToken", Convert.ToBase64String(
+                options.DefaultTags.Add("UserToken", Convert.ToBase64String(
                     SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(userToken))));
             }
             catch (Exception e)
@@ -94,14 +94,14 @@ namespace Plugin
                 PluginContext.Log.Error(e.Message, e);
             }
         }
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal.Name);
+            options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal.Name);
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("CompanyName", restaurant.CompanyName);
-            item.DefaultTags.Add("DepartmentId", restaurant.DepartmentId.ToString());
+            options.DefaultTags.Add("CompanyName", restaurant.CompanyName);
+            options.DefaultTags.Add("DepartmentId", restaurant.DepartmentId.ToString());
         }
 
         public void Dispose()
